@@ -394,7 +394,7 @@ public class CloudController : UIBehaviour, ICraftable
                 float travelDistance = SaveManager.AddCloudDistance(Vector2.Distance(destination, lastUpdatePosition) * 0.05f);
                 if (travelDistance >= 200f)
                 {
-                    AchievementManager.ReportAchievement("com.brarelia.mimpi2.cloudriderexpert\t");
+                    AchievementManager.ReportAchievement("com.brarelia.mimpi2.cloudriderexpert");
                 }
                 else if (travelDistance >= 50f)
                 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Serialization;
 using Mimpi;
+using Melderel;
 
 /// <summary>
 /// Central game data asset, loaded once from Resources as "GameData" through Instance and shared

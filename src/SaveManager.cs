@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Newtonsoft.Json;
-using Rewired.Integration.UnityUI;
 
 /// <summary>
 /// Static facade over three save slots and one global settings record, all stored as JSON strings

@@ -1,0 +1,9 @@
+public class Achievement
+{
+    public string ID;
+
+    public Achievement(string ID)
+    {
+        this.ID = ID;
+    }
+}

@@ -1,0 +1,21 @@
+/// <summary>
+/// A full screen; its snapper pages through the screen's lists.
+/// </summary>
+public class CanvasControl : ScreenControl
+{
+    public ScrollSnap snapper;
+
+    protected CanvasSwitcher switcher;
+
+    public void show(CanvasSwitcher switcher, int list)
+    {
+        this.switcher = switcher;
+        if (snapper != null)
+            snapper.page = list;
+    }
+
+    public static void ShowMenuBackground(bool show)
+    {
+        CanvasSwitcher.instance.mainMenuBackground.gameObject.SetActive(show);
+    }
+}

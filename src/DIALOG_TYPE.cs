@@ -1,0 +1,6 @@
+public enum DIALOG_TYPE
+{
+    OK,
+    OK_CANCEL,
+    PROGRESS
+}

@@ -1,0 +1,6 @@
+public enum GraphicsSettings
+{
+    LOW,
+    MEDIUM,
+    HIGH
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ITeleportable
+{
+    void Teleport(Vector2 position);
+}

@@ -1,0 +1,14 @@
+using System;
+
+[Serializable]
+public class SaveHighscoreData
+{
+    public string ID;
+    public int value;
+
+    public SaveHighscoreData(string ID, int value)
+    {
+        this.ID = ID;
+        this.value = value;
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+[Serializable]
+public class SaveSettingsData
+{
+    public float musicVolume = 1f;
+    public float soundVolume = 1f;
+    public bool postprocess;
+    public int antialiasing;
+    public int reflections;
+    public string language;
+    public GraphicsSettings graphics;
+    public string recordService;
+}
