@@ -381,7 +381,7 @@ namespace UnityEngine
             get
             {
                 float[] a = new float[16];
-                for (int i = 0; i < 16; i++) a[i] = this[i % 4, i / 4];
+                for (int i = 0; i < 16; i++) a[i] = this[i / 4, i % 4];
                 // a is row-major here: a[row * 4 + column].
                 float[] inv = new float[16];
                 for (int row = 0; row < 4; row++)
