@@ -72,8 +72,12 @@ public class TinyTween
         destroyed = true;
     }
 
+    /// <summary>
+    /// The first tick is on the next frame, so onUpdate never runs inside the constructor.
+    /// </summary>
     protected IEnumerator Tick()
     {
+        yield return null;
         while (!destroyed && !((object)target != null && target == null))
         {
             if (playing)
