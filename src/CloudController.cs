@@ -329,7 +329,7 @@ public class CloudController : UIBehaviour, ICraftable
     #region FixedUpdate
     void FixedUpdate()
     {
-        if (_pointerID != int.MinValue)
+        if (pointerID != int.MinValue)
         {
             // Eases toward the destination at 0.5 while someone stands on it and 1.0 when empty;
             // the step is also capped at the public speed field.
