@@ -24,7 +24,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsInitOnly || field.IsNotSerialized) continue;
+                    if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true)) continue;
                     if (!IsKept(field.FieldType)) continue;
                     found.Add(field);
