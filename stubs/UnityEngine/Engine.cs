@@ -330,11 +330,6 @@ namespace UnityEngine
             invokes.RemoveAll(entry => entry.owner == owner && (method == null || entry.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(entry => entry.owner == owner && entry.method == method);
-        }
-
         static void RunInvokes()
         {
             foreach (InvokeEntry entry in invokes.OrderBy(entry => entry.time).ToArray())
