@@ -1,6 +1,4 @@
-using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class StartTests
@@ -15,15 +13,13 @@ public class StartTests
 
     static DialogControl PressBack()
     {
-        Rewired.ReInput.players.GetPlayer(0).SetButton(PlayerInput.Back, true);
-        Engine.Step();
-        Rewired.ReInput.players.GetPlayer(0).SetButton(PlayerInput.Back, false);
-        return (DialogControl)CanvasSwitcher.getCurrentScreen();
+        Ui.Back();
+        return Ui.Dialog;
     }
 
-    static void Click(ScreenControl screen, string button)
+    static void Click(string button)
     {
-        screen.GetComponentsInChildren<Button>().Single(b => b.name == button).onClick.Invoke();
+        Ui.Click(button);
         Engine.Step(3);
     }
 
@@ -40,7 +36,7 @@ public class StartTests
         Assert.True(main.canvas.enabled);
         Assert.True(prompt.canvas.sortingOrder > main.canvas.sortingOrder);
 
-        Click(prompt, "OK");
+        Click("OK");
         Assert.True(Engine.quit);
     }
 
@@ -50,7 +46,7 @@ public class StartTests
         ScreenControl main = Boot();
         DialogControl prompt = PressBack();
 
-        Click(prompt, "Cancel");
+        Click("Cancel");
 
         Assert.False(Engine.quit);
         Assert.True(prompt == null && main == null);
