@@ -298,7 +298,7 @@ public class CloudController : UIBehaviour, ICraftable
         RemoveTouch(p);
         // Only the owning release clears ownership and hides bounds; a second finger lifting
         // leaves the drag running.
-        if (_pointerID != int.MinValue)
+        if (_pointerID != int.MinValue && p.pointerId == _pointerID)
         {
             _pointerID = int.MinValue;
             _currentPointerEventData = null;

@@ -107,6 +107,29 @@ public class CloudTests
         Assert.False(bounds.visual.activeSelf);
     }
 
+    [Fact]
+    public void Cloud_SecondFingerLiftingLeavesTheDragRunning_OwnerReleaseEndsIt()
+    {
+        var cloud = Scene((a, 0, 0))[0];
+        Input.touchCount = 2;
+        PointerEventData owner = Finger(0, 0, 0), tap = Finger(1, 0.5f, 0);
+        cloud.OnPointerDown(owner);
+        cloud.OnPointerDown(tap);
+        Engine.Step();
+        cloud.OnPointerUp(tap);
+        Input.touchCount = 1;
+        owner.position = Px(-2, 1);
+        Engine.Step(60);
+        Near(-2, 1, cloud);
+        Assert.True(bounds.visual.activeSelf);
+
+        cloud.OnPointerUp(owner);
+        Assert.False(bounds.visual.activeSelf);
+        owner.position = Px(1, 1);
+        Engine.Step(60);
+        Near(-2, 1, cloud);
+    }
+
     [Theory]
     [InlineData(0, 10, true)]
     [InlineData(0, 20, false)]
