@@ -1,9 +1,7 @@
+/// <summary>
+/// An achievement known by its ID, which the save stores.
+/// </summary>
 public class Achievement
 {
     public string ID;
-
-    public Achievement(string ID)
-    {
-        this.ID = ID;
-    }
 }

@@ -5,11 +5,8 @@ public class CanvasControl : ScreenControl
 {
     public ScrollSnap snapper;
 
-    protected CanvasSwitcher switcher;
-
     public void show(CanvasSwitcher switcher, int list)
     {
-        this.switcher = switcher;
         if (snapper != null)
             snapper.page = list;
     }

@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// A checkpoint placed in a level's scene.
+/// </summary>
 public class Checkpoint : MonoBehaviour
 {
 }

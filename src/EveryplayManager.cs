@@ -1,5 +1,8 @@
 using UnityEngine;
 
+/// <summary>
+/// The game-recording service's object, held by the canvas switcher.
+/// </summary>
 public class EveryplayManager : MonoBehaviour
 {
 }

@@ -1,3 +1,6 @@
+/// <summary>
+/// The graphics detail the player chose in the settings.
+/// </summary>
 public enum GraphicsSettings
 {
     LOW,

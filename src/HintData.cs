@@ -1,5 +1,8 @@
 using System;
 
+/// <summary>
+/// The number of hints unlocked for one hint, stored in a save slot.
+/// </summary>
 [Serializable]
 public class HintData
 {

@@ -1,5 +1,8 @@
 using System;
 
+/// <summary>
+/// A stored highscore: the highscore's ID and its best value.
+/// </summary>
 [Serializable]
 public class SaveHighscoreData
 {

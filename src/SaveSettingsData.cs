@@ -1,5 +1,8 @@
 using System;
 
+/// <summary>
+/// The player's settings: volumes, quality, language and recording service.
+/// </summary>
 [Serializable]
 public class SaveSettingsData
 {

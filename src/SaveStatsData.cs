@@ -1,5 +1,8 @@
 using System;
 
+/// <summary>
+/// The player's running counts for the stats screen and the achievements.
+/// </summary>
 [Serializable]
 public class SaveStatsData
 {

@@ -16,7 +16,6 @@ public class TinyTween
 
     public float duration;
     public AnimationCurve curve;
-    public WrapMode wrapMode;
     public UnityEngine.Object target;
     public bool direction = true;
     public bool unscaledTime;
@@ -31,7 +30,6 @@ public class TinyTween
     {
         this.duration = duration;
         this.curve = curve;
-        this.wrapMode = wrapMode;
         this.target = target;
         this.onUpdate = onUpdate;
         this.onComplete = onComplete;

@@ -43,7 +43,7 @@ public class ChessTests
         }
         game.coolDownAnimator = game.GetComponent<Animator>();
         game.onCoolDownEnd.AddListener(() => log.Add("cooldown"));
-        game.onMimpiWins.AddListener(() => log.Add("mimpi wins"));
+        game.onMimpiWins.AddListener(() => log.Add("player wins"));
         game.onKingWins.AddListener(() => log.Add("king wins"));
     }
 
@@ -71,7 +71,7 @@ public class ChessTests
         game.KingScores();
         Engine.Step(175);
         Assert.Equal(new[] { King, Horse }, Figures(false).Select(f => f.type).OrderBy(t => t));
-        Assert.Equal(new[] { "cooldown", "mimpi wins" }, log);
+        Assert.Equal(new[] { "cooldown", "player wins" }, log);
         Assert.False(game.horseButton.gameObject.activeSelf);
     }
 

@@ -194,7 +194,7 @@ public class CloudTests
     public void Cloud_RidingAddsDistanceAndReportsOneRiderTier(float ridden, string tier)
     {
         var cloud = Scene((a, 0, 0))[0];
-        new GameObject("Mimpi", typeof(MPICharacterController)).SendMessage("OnCollisionEnter2D", new Collision2D(cloud.GetComponent<Collider2D>()));
+        new GameObject("Character", typeof(MPICharacterController)).SendMessage("OnCollisionEnter2D", new Collision2D(cloud.GetComponent<Collider2D>()));
         SaveManager.AddCloudDistance(ridden);
         Input.touchCount = 1;
         var finger = Finger(0, 0, 0);
@@ -203,7 +203,8 @@ public class CloudTests
         Engine.Step(100);
 
         Assert.InRange(SaveManager.AddCloudDistance(0), ridden + 2.1f, ridden + 2.3f);
-        foreach (string id in new[] { "cloudrider", "cloudridermaster", "cloudriderexpert" })
-            Assert.Equal(id == tier, SaveManager.HasAchievement("com.brarelia.mimpi2." + id));
+        string[] saved = SaveManager.GetAchievements() ?? new string[0];
+        if (tier == null) Assert.Empty(saved);
+        else Assert.EndsWith("." + tier, Assert.Single(saved));
     }
 }

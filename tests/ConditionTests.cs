@@ -100,16 +100,16 @@ public class ConditionTests
         targets.targets = new[] { -2, 0, 2 }.Select(x => new GameObject("T").transform).ToList();
         for (int i = 0; i < 3; i++) targets.targets[i].position = new Vector3(2 * i - 2, 0);
         targets.selectedIndex = 1;
-        var mimpi = new GameObject("Mimpi", typeof(Rigidbody2D), typeof(Collider2D)).GetComponent<Collider2D>();
-        mimpi.transform.position = new Vector3(-1, 0);
+        var character = new GameObject("Character", typeof(Rigidbody2D), typeof(Collider2D)).GetComponent<Collider2D>();
+        character.transform.position = new Vector3(-1, 0);
         Engine.Step();
 
         targets.SelectTarget();
         Assert.Null(chicken.target);
-        targets.Activate(mimpi);
+        targets.Activate(character);
         targets.SelectTarget();
         Engine.Step(5);
-        mimpi.transform.position = new Vector3(3, 0);
+        character.transform.position = new Vector3(3, 0);
         targets.SelectTarget();
         Engine.Step(25);
         Assert.Equal(new Vector3(2, 0), chicken.transform.position);

@@ -38,7 +38,7 @@ public class MediaTests
             Assert.Equal((64, 40), (shot.width, shot.height));
 
             Screenshot.ShareScreenshot("x");
-            string path = Application.persistentDataPath + "/MimpiDreams.jpg";
+            string path = Assert.Single(Directory.GetFiles(Application.persistentDataPath, "*.jpg"));
             Assert.Equal((64, 40), JpegSize(File.ReadAllBytes(path)));
             AndroidJavaObject intent = Assert.Single(AndroidJavaObject.startedActivities);
             Assert.Contains("file://" + path, intent.ToString());

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -85,6 +84,7 @@ public class OverlayTests
         ToastManager toast = Object.FindObjectsOfType<ToastManager>().Single();
         Assert.Equal("First", toast.title.text);
         Engine.Step(110);
+        Assert.True(toast != null);
         Assert.Equal("Second", toast.title.text);
         Engine.Step(100);
         Assert.Empty(Object.FindObjectsOfType<ToastManager>());
@@ -100,10 +100,13 @@ public class OverlayTests
         Assert.Equal(0f, toast.toastTransform.anchoredPosition.y, 3);
         ToastManager.ShowToast("B", null);
         ToastManager.ShowToast("C", null, null);
-        List<string> titles = new List<string> { "A" };
-        for (int i = 0; i < 400 && toast != null; i++, Engine.Step())
-            if (titles.Last() != toast.title.text) titles.Add(toast.title.text);
-        Assert.Equal(new[] { "A", "B", "C" }, titles);
+        Engine.Step(60);
+        Assert.True(toast != null);
+        Assert.Equal("B", toast.title.text);
+        Engine.Step(100);
+        Assert.True(toast != null);
+        Assert.Equal("C", toast.title.text);
+        Engine.Step(100);
         Assert.Empty(Object.FindObjectsOfType<ToastManager>());
         ToastManager.ShowToast("D");
         Engine.Step();

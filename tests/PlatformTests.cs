@@ -15,15 +15,15 @@ public class PlatformTests
         return go.AddComponent<T>();
     }
 
-    static MPICharacterController Mimpi(float x = 0, float y = 0)
+    static MPICharacterController Character(float x = 0, float y = 0)
     {
-        var mimpi = new GameObject("Mimpi", typeof(Rigidbody2D), typeof(MPICharacterController)).GetComponent<MPICharacterController>();
-        mimpi.transform.position = new Vector3(x, y);
-        return mimpi;
+        var character = new GameObject("Character", typeof(Rigidbody2D), typeof(MPICharacterController)).GetComponent<MPICharacterController>();
+        character.transform.position = new Vector3(x, y);
+        return character;
     }
 
-    static void Touch(MPICharacterController mimpi, CorePlatform platform, bool enter = true) =>
-        mimpi.SendMessage(enter ? "OnCollisionEnter2D" : "OnCollisionExit2D", new Collision2D(platform.mainCollider2D));
+    static void Touch(MPICharacterController character, CorePlatform platform, bool enter = true) =>
+        character.SendMessage(enter ? "OnCollisionEnter2D" : "OnCollisionExit2D", new Collision2D(platform.mainCollider2D));
 
     static DecreasingPlatform Decreasing(float y, bool reverted)
     {
@@ -42,11 +42,11 @@ public class PlatformTests
     public void J10_PlatformSinksUnderTheCharacterAndRisesWhenLeft()
     {
         var platform = Decreasing(0, false);
-        var mimpi = Mimpi();
-        Touch(mimpi, platform);
+        var character = Character();
+        Touch(character, platform);
         Engine.Step(25);
         Near(-0.5f, platform.position.y);
-        Touch(mimpi, platform, false);
+        Touch(character, platform, false);
         Engine.Step(30);
         Near(0, platform.position.y);
     }
@@ -58,7 +58,7 @@ public class PlatformTests
     public void DecreasingPlatform_StopsAtItsLimits_RevertedSwaps(bool reverted, bool occupied, float y, float expected)
     {
         var platform = Decreasing(y, reverted);
-        if (occupied) Touch(Mimpi(), platform);
+        if (occupied) Touch(Character(), platform);
         Engine.Step(60);
         Near(expected, platform.position.y);
     }
@@ -77,26 +77,26 @@ public class PlatformTests
         Near(1.75f, platform.position.x);
 
         platform.Teleport(Vector2.zero);
-        MPICharacterController mimpi = Mimpi(1, 1), other = Mimpi();
+        MPICharacterController character = Character(1, 1), other = Character();
         platform.onCharacterEnter += c => log.Add("enter");
         platform.onCharacterExit += c => log.Add("exit");
-        Touch(mimpi, platform);
-        Touch(mimpi, platform);
+        Touch(character, platform);
+        Touch(character, platform);
         Touch(other, platform);
         Touch(other, platform, false);
         Assert.Equal(new[] { "enter", "enter", "exit" }, log);
-        Assert.Equal(new[] { mimpi }, platform.characters);
+        Assert.Equal(new[] { character }, platform.characters);
 
         platform.Teleport(new Vector2(2, 3));
-        Assert.Equal(new Vector2(3, 4), mimpi.position);
+        Assert.Equal(new Vector2(3, 4), character.position);
         platform.Teleport(new Vector2(0, 0), false);
-        Assert.Equal(new Vector2(3, 4), mimpi.position);
+        Assert.Equal(new Vector2(3, 4), character.position);
 
         float angle;
         platform.velocity = new Vector2(1, 2);
-        Assert.True(Vector2.Distance(new Vector2(1, 2), platform.MoveCharacter(mimpi, out angle)) < 1e-4f);
+        Assert.True(Vector2.Distance(new Vector2(1, 2), platform.MoveCharacter(character, out angle)) < 1e-4f);
         platform.affectCharacters = false;
-        Assert.Equal(Vector2.zero, platform.MoveCharacter(mimpi, out angle));
+        Assert.Equal(Vector2.zero, platform.MoveCharacter(character, out angle));
     }
 
     [Fact]
@@ -114,13 +114,13 @@ public class PlatformTests
         connected.onTopReached.AddListener(() => log.Add("top"));
         connected.onRestart.AddListener(() => log.Add("restart"));
 
-        var mimpi = Mimpi();
-        Touch(mimpi, trigger);
+        var character = Character();
+        Touch(character, trigger);
         Engine.Step(50);
         Near(2.5f, lifted.position.y);
         Engine.Step(100);
         Near(3, lifted.position.y);
-        Touch(mimpi, trigger, false);
+        Touch(character, trigger, false);
         Engine.Step(45);
         Assert.Equal(new[] { "top" }, log);
         Engine.Step(18);

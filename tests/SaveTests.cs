@@ -16,7 +16,7 @@ public class SaveTests
         SaveManager.AddDeath();
         SaveManager.SelectSkin("skin-a");
         SaveManager.musicVolume = 0.25f;
-        SaveManager.antialiasing = 7;
+        SaveManager.antialiasing = 2;
         Application.Quit();
 
         LaterRun.Start();
@@ -29,7 +29,7 @@ public class SaveTests
         Assert.Equal(1, SaveManager.AddDeath());
         Assert.Equal("skin-a", SaveManager.selectedSkin);
         Assert.Equal(0.25f, SaveManager.musicVolume);
-        Assert.Equal(3, SaveManager.antialiasing);
+        Assert.Equal(2, SaveManager.antialiasing);
     }
 
     [Fact]

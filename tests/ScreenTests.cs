@@ -179,23 +179,12 @@ public class ScreenTests
         Assert.Equal(uiDb, Ui.Mixer("uiVolume"), 3);
     }
 
-    [Fact]
-    public void J13_QuitPromptOkQuits()
-    {
-        Ui.NewRun();
-        Ui.Show("MAIN");
-        Ui.S.showQuitPrompt();
-        Assert.Equal(("CONFIRM_DIALOG 32767|MAIN 1", UI_QUIT.ARE_YOU_SURE), (Ui.Stack(), Ui.Dialog.caption.text));
-        Ui.Click("OK");
-        Assert.True(Engine.quit);
-    }
-
     [Theory]
     [InlineData("showQuitPrompt", "CONFIRM_DIALOG", "UI_QUIT/ARE_YOU_SURE")]
     [InlineData("showMainMenuPrompt", "CONFIRM_DIALOG", "UI_MENU/ARE_YOU_SURE")]
     [InlineData("showFacebookPrompt", "FACEBOOK_DIALOG", "UI_FACEBOOK/INFO")]
     [InlineData("showHintbookPrompt", "CONFIRM_DIALOG", "UI_HINTS/BUY_BOOK")]
-    public void PromptsShowTheirTextAndCancelRebuildsTheCurrentScreenKeepingHistory(string prompt, string id, string term)
+    public void J13_PromptsShowTheirTextAndCancelRebuildsTheCurrentScreenKeepingHistory(string prompt, string id, string term)
     {
         Ui.NewRun();
         Ui.Show("MAIN");

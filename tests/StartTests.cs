@@ -39,17 +39,4 @@ public class StartTests
         Click("OK");
         Assert.True(Engine.quit);
     }
-
-    [Fact]
-    public void CancellingTheQuitPromptRebuildsMain()
-    {
-        ScreenControl main = Boot();
-        DialogControl prompt = PressBack();
-
-        Click("Cancel");
-
-        Assert.False(Engine.quit);
-        Assert.True(prompt == null && main == null);
-        Assert.Equal(CanvasSwitcher.MAIN, CanvasSwitcher.getCurrentScreen().screenID);
-    }
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
         public float alpha = 1f;
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
     public class Camera : Behaviour
     {
@@ -185,7 +185,7 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { RGB24 = 3, ARGB32 = 5, RGBA32 = 4 }
+    public enum TextureFormat { RGB24 = 3 }
 
     public enum RenderTextureFormat { ARGB32 = 0 }
 

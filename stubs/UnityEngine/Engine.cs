@@ -496,6 +496,5 @@ namespace UnityEngine
         readonly int doneFrame = Time.frameCount + 1;
 
         public bool isDone { get { return Time.frameCount >= doneFrame; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 }

@@ -95,7 +95,6 @@ namespace UnityEngine
         public static int touchCount { get; set; }
 
         public static bool GetMouseButton(int button) { return mouseButtons[button]; }
-        public static void SetMouseButton(int button, bool down) { mouseButtons[button] = down; }
 
         internal static void Reset()
         {

@@ -79,14 +79,9 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        [NonSerialized] readonly List<UnityAction<T0, T1>> listeners = new List<UnityAction<T0, T1>>();
-
-        public void AddListener(UnityAction<T0, T1> call) { listeners.Add(call); }
-
         public void Invoke(T0 arg0, T1 arg1)
         {
             InvokePersistent();
-            foreach (UnityAction<T0, T1> listener in listeners.ToArray()) listener(arg0, arg1);
         }
     }
 }
@@ -159,7 +154,7 @@ namespace UnityEngine.Audio
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Additive }
 
     /// <summary>Scenes are not written here: each loads or unloads nothing, a frame later.</summary>
     public static class SceneManager
