@@ -3,40 +3,25 @@ using Xunit;
 
 public class StartTests
 {
-    static ScreenControl Boot()
+    [Fact]
+    public void J0_BootShowsMainAndBackAsksToQuitThenOkQuits()
     {
         TestHost.NewRun();
         Engine.Start();
         Engine.Step(3);
-        return CanvasSwitcher.getCurrentScreen();
-    }
-
-    static DialogControl PressBack()
-    {
-        Ui.Back();
-        return Ui.Dialog;
-    }
-
-    static void Click(string button)
-    {
-        Ui.Click(button);
-        Engine.Step(3);
-    }
-
-    [Fact]
-    public void J0_BootShowsMainAndBackAsksToQuitThenOkQuits()
-    {
-        ScreenControl main = Boot();
+        ScreenControl main = CanvasSwitcher.getCurrentScreen();
         Assert.Equal(CanvasSwitcher.MAIN, main.screenID);
         Assert.True(main.canvas.enabled);
 
-        DialogControl prompt = PressBack();
+        Ui.Back();
+        DialogControl prompt = Ui.Dialog;
         Assert.Equal(CanvasSwitcher.CONFIRM_DIALOG, prompt.screenID);
         Assert.Equal("Are you sure you want to quit?", prompt.caption.text);
         Assert.True(main.canvas.enabled);
         Assert.True(prompt.canvas.sortingOrder > main.canvas.sortingOrder);
 
-        Click("OK");
+        Ui.Click("OK");
+        Engine.Step(3);
         Assert.True(Engine.quit);
     }
 }
