@@ -227,7 +227,7 @@ namespace UnityEngine
             Call(behaviour, "OnDisable", null);
         }
 
-        static void Collect(GameObject go, List<GameObject> all)
+        internal static void Collect(GameObject go, List<GameObject> all)
         {
             all.Add(go);
             foreach (Transform child in go.transform._children.ToArray()) Collect(child.gameObject, all);

@@ -192,8 +192,7 @@ namespace UnityEngine
         void CollectInChildren<T>(List<T> found, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) return;
-            foreach (Component c in components)
-                if (c is T) found.Add((T)(object)c);
+            found.AddRange(GetComponents<T>());
             foreach (Transform child in _transform._children.ToArray())
                 child.gameObject.CollectInChildren(found, includeInactive);
         }
@@ -218,7 +217,6 @@ namespace UnityEngine
                 Engine.Call(behaviour, methodName, value);
             }
         }
-
     }
 
     public class Component : Object
@@ -291,7 +289,6 @@ namespace UnityEngine
         {
             Engine.CancelInvoke(this, methodName);
         }
-
     }
 
     public class Transform : Component, IEnumerable

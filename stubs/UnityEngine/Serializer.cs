@@ -107,7 +107,7 @@ namespace UnityEngine
             if (rotation.HasValue) clone.transform.rotation = rotation.Value;
 
             List<GameObject> all = new List<GameObject>();
-            Collect(clone, all);
+            Engine.Collect(clone, all);
             foreach (GameObject go in all)
             {
                 go.inScene = true;
@@ -117,12 +117,6 @@ namespace UnityEngine
                 foreach (Component component in go.components.ToArray())
                     if (!component.destroyed) Engine.Activate(component);
             return (Object)map[original];
-        }
-
-        static void Collect(GameObject go, List<GameObject> all)
-        {
-            all.Add(go);
-            foreach (Transform child in go.transform._children) Collect(child.gameObject, all);
         }
 
         /// <summary>Copies objects and components without their fields or messages; the clone stays outside the scene until it is whole.</summary>

@@ -87,19 +87,16 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The touch screen and mouse, whose state the host sets.</summary>
+    /// <summary>The touch screen, whose state the host sets; no mouse is attached.</summary>
     public static class Input
     {
-        static readonly bool[] mouseButtons = new bool[3];
-
         public static int touchCount { get; set; }
 
-        public static bool GetMouseButton(int button) { return mouseButtons[button]; }
+        public static bool GetMouseButton(int button) { return false; }
 
         internal static void Reset()
         {
             touchCount = 0;
-            Array.Clear(mouseButtons, 0, mouseButtons.Length);
         }
     }
 
