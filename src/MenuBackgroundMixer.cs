@@ -9,6 +9,7 @@ public class MenuBackgroundMixer : MonoBehaviour
     public VrSVGImage background;
 
     protected ScrollSnap scroller;
+    protected LevelAsset shownLevel;
     protected VrSVGAsset placeholder;
 
     public void setScroller(ScrollSnap scroller)
@@ -23,6 +24,10 @@ public class MenuBackgroundMixer : MonoBehaviour
 
         LevelAsset[] levels = GameAsset.Instance.levels;
         LevelAsset level = levels[Mathf.Clamp(scroller.page, 0, levels.Length - 1)];
+        // The art is loaded only when the page shows another level, not every frame.
+        if (level == shownLevel)
+            return;
+        shownLevel = level;
         VrSVGAsset art = Resources.Load<VrSVGAsset>(level.background);
         if (art == null)
         {
