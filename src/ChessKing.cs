@@ -26,9 +26,10 @@ public class ChessKing : MonoBehaviour {
     }
 
     /// <summary>
-    /// No return to Idle here, so the loss pose stays.
+    /// Cancels a pending return to Idle, so the loss pose stays.
     /// </summary>
     public void Loss() {
+        CancelInvoke("Idle");
         animator.SetTrigger("Loss");
         animator.SetBool("Idle", false);
     }

@@ -365,6 +365,7 @@ public class CloudController : UIBehaviour, ICraftable
             {
                 bounds.HideBounds();
             }
+            _pointerID = int.MinValue;
             _currentPointerEventData = null;
             if (_touches != null)
             {

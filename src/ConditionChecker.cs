@@ -81,7 +81,8 @@ public class ConditionChecker : UIBehaviour {
     }
 
     public void RemoveCondition(Condition condition) {
-        if (condition == null) return;
+        // A destroyed condition compares equal to null but is still removed from the list.
+        if (ReferenceEquals(condition, null)) return;
 
         if (conditions.Contains(condition)) {
             condition.SetConditionChecker(null);
@@ -126,7 +127,7 @@ public class ConditionChecker : UIBehaviour {
         else {
             // Only conditions up to orderIndex may be accepted; a later one returns false, so
             // out-of-order input is refused rather than reset.
-            for (int i = 0; i <= orderIndex; i++) {
+            for (int i = 0; i <= orderIndex && i < conditions.Count; i++) {
                 if (conditions[i] == null) continue;
                 if (conditions[i].completed) continue;
                 if (conditions[i] != condition) continue;
@@ -156,7 +157,7 @@ public class ConditionChecker : UIBehaviour {
         else {
             // Any incomplete condition at or before orderIndex means the order was broken, so the
             // whole sequence restarts.
-            for (int i = 0; i <= orderIndex; i++) {
+            for (int i = 0; i <= orderIndex && i < conditions.Count; i++) {
                 if (conditions[i] == null) continue;
 
                 if (!conditions[i].completed) {

@@ -388,6 +388,10 @@ public class CorePlatform : MonoBehaviour, ITeleportable
             }
             _masterRigidBody.position = position;
         }
+        else
+        {
+            transform.position = position;
+        }
     }
     #endregion
 }

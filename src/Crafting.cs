@@ -116,7 +116,7 @@ public class Crafting : UIBehaviour {
 
         CraftingAsset firstAsset, secondAsset;
         GetCraftingAssets(craftableProduct, out firstAsset, out secondAsset);
-        if (firstAsset == null || secondAsset == null)
+        if (firstAsset == null || secondAsset == null || firstAsset.prefab == null || secondAsset.prefab == null)
             return Vector3.zero;
 
         Debug.Log("Crafting Split: Product: " + craftableProduct.gameObject.name);

@@ -66,7 +66,7 @@ public class GameAsset : ScriptableObject
 		SkinAsset asset = null;
 		//Search into our Levels
 		if(_levels == null || _levels.Length == 0)
-			return null;
+			return GetUniqueSkin(guid);
 		
 		for (int i=0; i<_levels.Length; i++) {
 			if(_levels[i] == null)

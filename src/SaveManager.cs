@@ -1381,7 +1381,7 @@ public class SaveManager{
 		}
 		
 		if (dateTime.Year == 2017) {
-			return dateTime.Month == 3 && (dateTime.Day >= 10 && dateTime.Day <= 17);
+			return dateTime.Month == 4 && (dateTime.Day >= 10 && dateTime.Day <= 17);
 		}
 
 		if (dateTime.Year == 2018) {

@@ -82,9 +82,11 @@ public class Screenshot {
     }
 
     /// <summary>
-    /// Saves the JPG first so the file exists before the share intent points to it.
+    /// Saves the JPG first so the file exists before the share intent points to it; without a
+    /// texture nothing is shared.
     /// </summary>
     public static void ShareImage(string text, Texture2D texture, string location) {
+        if(texture == null) return;
         SaveTextureAsJPG(texture, location);
 
         AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");

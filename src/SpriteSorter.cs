@@ -30,11 +30,11 @@ public class SpriteSorter : MonoBehaviour {
         if(trans.childCount > 0) {
             foreach(Transform child in trans) { 
 
+                SpriteSorter sorter = child.GetComponent<SpriteSorter>();
+                // Children with their own sorter are skipped along with their whole subtree,
+                // leaving them to that sorter.
+                if(sorter != null) continue;
                 if(child.GetComponent<Renderer>() != null) {
-                    SpriteSorter sorter = child.GetComponent<SpriteSorter>();
-                    // Children with their own sorter are skipped along with their whole subtree,
-                    // leaving them to that sorter.
-                    if(sorter != null) continue;
                     // Order follows hierarchy order, depth-first, one number per renderer.
                     child.GetComponent<Renderer>().sortingOrder  = LayerIndex++;
                 }

@@ -36,6 +36,7 @@ public class UVMapper2D : MonoBehaviour {
 			// A new copy is made only when the source mesh changes; vertices are cached from that
 			// copy.
 			if(sharedMesh != lastSharedMesh) {
+				if(localMesh != null) DestroyImmediate(localMesh);
 				localMesh = CloneMesh(sharedMesh);
 				uv = new Vector2[sharedMesh.vertexCount];
 				vertices = (Vector3[])localMesh.vertices.Clone();
@@ -70,8 +71,8 @@ public class UVMapper2D : MonoBehaviour {
 		
 		for(int i = 0; i < numOfVerts; i++) {
 
-			uv[i].x = -vertices[i].x + tempTransform.position.x; 
-			uv[i].y = -vertices[i].y + tempTransform.position.y;
+			uv[i].x = vertices[i].x - tempTransform.position.x; 
+			uv[i].y = vertices[i].y - tempTransform.position.y;
 			
 			uv[i] = rot * uv[i];
 			

@@ -105,6 +105,17 @@ public class CloudTests
 
         cloud.OnPointerUp(finger);
         Assert.False(bounds.visual.activeSelf);
+
+        // All input released without a pointer-up reaching the cloud: a later press still drags it.
+        cloud.OnPointerDown(finger);
+        Input.touchCount = 0;
+        Engine.Step(20);
+        Input.touchCount = 1;
+        finger = Finger(1, 5, -1);
+        cloud.OnPointerDown(finger);
+        finger.position = Px(3, 0);
+        Engine.Step(60);
+        Near(3, 0, cloud);
     }
 
     [Fact]

@@ -66,6 +66,21 @@ public class ConditionTests
     }
 
     [Fact]
+    public void Checker_OrderedCheckAfterRemovalStaysInTheList_ClearingDestroyedConditionsEnds()
+    {
+        var c = Checker(3, true);
+        c[0].Complete();
+        checker.RemoveCondition(c[2]);
+        checker.RemoveCondition(c[1]);
+        c[0].Complete();
+        Assert.Equal(new[] { "33%", "complete" }, log);
+
+        Object.Destroy(c[0].gameObject);
+        Engine.Step();
+        Assert.True(System.Threading.Tasks.Task.Run(checker.ClearConditions).Wait(1000));
+    }
+
+    [Fact]
     public void J6_CounterFiresOnceAtItsLimitUntilReset()
     {
         TestHost.NewRun();

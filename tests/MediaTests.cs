@@ -116,7 +116,7 @@ public class MediaTests
 
         Assert.Equal(new Vector2(1, 1), b.vrTransform.position);
         Vector2[] uv = b.GetComponent<MeshFilter>().sharedMesh.uv;
-        Assert.Equal(new[] { new Vector2(0.75f, 1f), new Vector2(0.25f, 1f), new Vector2(0.75f, 0.5f) }, uv);
+        Assert.Equal(new[] { new Vector2(0.25f, 0f), new Vector2(0.75f, 0f), new Vector2(0.25f, 0.5f) }, uv);
         Assert.Empty(mesh.uv);
     }
 
@@ -130,12 +130,12 @@ public class MediaTests
         MeshFilter filter = m.GetComponent<MeshFilter>();
         Engine.Step();
         Vector2[] local = filter.sharedMesh.uv;
-        Assert.True(local[0] == new Vector2(0.5f, -0.5f), local[0].ToString());
+        Assert.True(local[0] == new Vector2(0.5f, 1.5f), local[0].ToString());
 
         m.worldSpace = true;
         Engine.Step();
         Vector2[] world = filter.sharedMesh.uv;
-        Assert.True(world[0] == new Vector2(0.5f, 0.5f) && world[1] == new Vector2(0.5f, 1.5f), string.Join(" ", world));
+        Assert.True(world[0] == new Vector2(0.5f, 0.5f) && world[1] == new Vector2(0.5f, -0.5f), string.Join(" ", world));
 
         m.sharedMesh = new Mesh { vertices = new[] { Vector3.zero } };
         Engine.Step();
@@ -159,12 +159,13 @@ public class MediaTests
         Transform root = new GameObject("Root", typeof(SpriteSorter)).transform;
         root.GetComponent<SpriteSorter>().layerIndexStart = 10;
         Transform a = Node("A", root), a1 = Node("A1", a), b1 = Node("B1", Node("B", root, false));
-        Transform c = Node("C", root), c1 = Node("C1", c), d = Node("D", root);
+        Transform c = Node("C", root), c1 = Node("C1", c), e1 = Node("E1", Node("E", root, false)), d = Node("D", root);
         c.gameObject.AddComponent<SpriteSorter>().layerIndexStart = 50;
+        e1.parent.gameObject.AddComponent<SpriteSorter>().layerIndexStart = 70;
 
         Engine.Step();
 
-        Assert.Equal(new[] { 10, 11, 12, 0, 50, 13 }, new[] { a, a1, b1, c, c1, d }.Select(t => t.GetComponent<Renderer>().sortingOrder));
+        Assert.Equal(new[] { 10, 11, 12, 0, 50, 70, 13 }, new[] { a, a1, b1, c, c1, e1, d }.Select(t => t.GetComponent<Renderer>().sortingOrder));
     }
 
     [Fact]

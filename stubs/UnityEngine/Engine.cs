@@ -274,7 +274,7 @@ namespace UnityEngine
             }
         }
 
-        static void DestroyNow(Object obj)
+        internal static void DestroyNow(Object obj)
         {
             if (obj.destroyed) return;
             GameObject go = obj as GameObject;

@@ -53,6 +53,12 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj, t);
         }
 
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj == null) return;
+            Engine.DestroyNow(obj);
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
         }
