@@ -245,7 +245,7 @@ public class CanvasSwitcher : MonoBehaviour
 	/// </summary>
 	protected void refreshActiveCanvases() 
 	{
-		bool gonvasViewStop = false;
+		bool canvasViewStop = false;
 		for (int i = 0; i < activeCanvases.Count; i++)
 		{
 			// Null entries are skipped without being removed from the list.
@@ -254,14 +254,14 @@ public class CanvasSwitcher : MonoBehaviour
 				continue;
 			}
 			activeCanvases[i].canvas.sortingOrder = activeCanvases.Count - i;
-			if (gonvasViewStop) {
+			if (canvasViewStop) {
 				activeCanvases[i].hide();
 			} else {
 				activeCanvases[i].unhide();
 			}
 			if (activeCanvases[i].isOverlaying())
 			{
-				gonvasViewStop = true;
+				canvasViewStop = true;
 			}
 		}
 	}

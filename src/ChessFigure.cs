@@ -8,7 +8,7 @@ using UnityEngine.Serialization;
 /// types destroy each other.
 /// </summary>
 public class ChessFigure : MonoBehaviour {
-    #region Outspector
+    #region Inspector
     public enum ChessType {
             Tower,
             King,

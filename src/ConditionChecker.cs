@@ -11,7 +11,7 @@ using System.Linq;
 /// orderDependent, only when they complete in list order.
 /// </summary>
 public class ConditionChecker : UIBehaviour {
-    #region Variana
+    #region Variables
     [System.Serializable]
     public class OnCompleteEvent : UnityEvent { }
     [System.Serializable]

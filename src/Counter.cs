@@ -8,7 +8,7 @@ using UnityEngine.Serialization;
 /// again.
 /// </summary>
 public class Counter : MonoBehaviour {
-    #region Variana
+    #region Variables
     [System.Serializable]
     public class TriggerEvent : UnityEvent { }
 
