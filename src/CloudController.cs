@@ -570,7 +570,7 @@ public class CloudController : UIBehaviour, ICraftable
 
         if (cc2 != null)
         {
-            Vector3 p1 = initialPos;
+            Vector3 p2 = initialPos;
             cc2.bounds = bounds;
             if (pinchGesture)
             {
@@ -580,7 +580,7 @@ public class CloudController : UIBehaviour, ICraftable
             }
             else
             {
-                p1 += new Vector3(0.5f, 0f, 0f);
+                p2 += new Vector3(0.5f, 0f, 0f);
                 if (cc2.bounds != null)
                 {
                     cc2.bounds.HideBounds();
@@ -588,9 +588,9 @@ public class CloudController : UIBehaviour, ICraftable
             }
             if (cc2.platform != null)
             {
-                cc2.platform.Teleport(p1);
+                cc2.platform.Teleport(p2);
             }
-            cc2.destinationPosition = p1;
+            cc2.destinationPosition = p2;
         }
     }
     #endregion

@@ -114,14 +114,14 @@ public class ConditionChecker : UIBehaviour {
     /// Check condition, which was emitted to checker.
     /// </summary>
     public bool CheckCondition(Condition condition) {
-        bool b = false;
+        bool accepted = false;
 
         if (!orderDependent) {
             for (int i = 0; i < conditions.Count; i++) {
                 if (conditions[i] == null) continue;
                 if (conditions[i] != condition) continue;
 
-                b = true;
+                accepted = true;
             }
         }
         else {
@@ -132,11 +132,11 @@ public class ConditionChecker : UIBehaviour {
                 if (conditions[i].completed) continue;
                 if (conditions[i] != condition) continue;
 
-                b = true;
+                accepted = true;
             }
         }
 
-        return b;
+        return accepted;
     }
 
     public void CheckCompletion() {

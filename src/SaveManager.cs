@@ -1300,14 +1300,14 @@ public class SaveManager{
 		if (GameAsset.Instance.levels == null || GameAsset.Instance.levels.Length == 0)
 			return;
 
-		for (int i = GameAsset.Instance.levels.Length, m = 0; m < i; m++) {
+		for (int levelCount = GameAsset.Instance.levels.Length, m = 0; m < levelCount; m++) {
 			if (GameAsset.Instance.levels[m] == null)
 				continue;
 			
 			if (GameAsset.Instance.levels[m].checkpoints == null || GameAsset.Instance.levels[m].checkpoints.Length == 0)
 				continue;
 
-			for(int j = GameAsset.Instance.levels[m].checkpoints.Length, n = 0; n < j; n++)
+			for(int checkpointCount = GameAsset.Instance.levels[m].checkpoints.Length, n = 0; n < checkpointCount; n++)
 			{
 				if(GameAsset.Instance.levels[m].checkpoints[n] == null)
 					continue;
