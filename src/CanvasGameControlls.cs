@@ -105,7 +105,7 @@ public class CanvasGameControlls : UIBehaviour
     /// </summary>
     private void CreatePhoneUI()
     {
-        var go = (GameObject)Instantiate(phonePrefab, container.position, container.rotation);
+        var go = Instantiate(phonePrefab, container.position, container.rotation);
         go.transform.SetParent(container);
         go.transform.localScale = Vector3.one;
         var rect = (RectTransform)go.transform;
@@ -116,7 +116,7 @@ public class CanvasGameControlls : UIBehaviour
 
     private void CreateTabletUI()
     {
-        var go = (GameObject)Instantiate(tabletPrefab, container.position, container.rotation);
+        var go = Instantiate(tabletPrefab, container.position, container.rotation);
         go.transform.SetParent(container);
         go.transform.localScale = Vector3.one;
         var rect = (RectTransform)go.transform;

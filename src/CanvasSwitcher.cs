@@ -277,7 +277,7 @@ public class CanvasSwitcher : MonoBehaviour
 
 	protected DialogControl showDialog(DialogControl dialog, DIALOG_TYPE type, string caption, DialogControl.OnActionDelegate onOk = null, DialogControl.OnActionDelegate onCancel = null)
 	{
-		GameObject go = (GameObject)Instantiate(dialog.gameObject, Vector3.zero, Quaternion.identity);
+		GameObject go = Instantiate(dialog.gameObject, Vector3.zero, Quaternion.identity);
 		DialogControl screen = go.GetComponent<DialogControl>();
 		if (OnScreenCreation != null)
 		{
@@ -388,7 +388,7 @@ public class CanvasSwitcher : MonoBehaviour
 
 	protected CanvasControl spawnCanvas(CanvasControl prefab)
 	{
-		GameObject go = (GameObject)Instantiate(prefab.gameObject, Vector3.zero, Quaternion.identity);
+		GameObject go = Instantiate(prefab.gameObject, Vector3.zero, Quaternion.identity);
 		CanvasControl screen = go.GetComponent<CanvasControl>();
 		if (OnScreenCreation != null)
 		{
@@ -406,7 +406,7 @@ public class CanvasSwitcher : MonoBehaviour
 
 	public void showTransition()
 	{
-		var transitionObject = (GameObject)Instantiate(transition.gameObject, Vector3.zero, Quaternion.identity);
+		var transitionObject = Instantiate(transition.gameObject, Vector3.zero, Quaternion.identity);
 	}
 
 	public void DelayedStartMusic(bool value)

@@ -172,7 +172,7 @@ public class ConditionChecker : UIBehaviour {
             // and the fourth completion fires onComplete instead of 4/4.
             if (orderIndex + 1 < conditions.Count) {
                 orderIndex++;
-                m_onOrderProgress.Invoke(Mathf.Clamp01((float)orderIndex / (float)conditions.Count));
+                m_onOrderProgress.Invoke(Mathf.Clamp01((float)orderIndex / conditions.Count));
             }
             else {
                 Debug.Log("ConditionChecker by order completed");

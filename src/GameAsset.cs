@@ -240,7 +240,7 @@ public class GameAsset : ScriptableObject
 	protected static T GetAsset<T>(T[] array, string guid) where T : GUIDAsset
 	{
 		if(string.IsNullOrEmpty(guid) || array == null || array.Length == 0)
-			return (T)null;
+			return null;
 		
 		for (int i=0; i<array.Length; i++) {
 			if(array[i] == null || array[i].guid != guid)
@@ -248,7 +248,7 @@ public class GameAsset : ScriptableObject
 			return array[i];		
 		}
 		
-		return (T)null;
+		return null;
 	}
 	
 	/// <summary>

@@ -85,7 +85,7 @@ public class LevelAsset : GUIDAsset
 	protected T GetAsset<T>(string guid, T[] array) where T : GUIDAsset
 	{
 		if(string.IsNullOrEmpty(guid) || array == null || array.Length == 0)
-			return (T)null;
+			return null;
 		
 		for (int i=0; i<array.Length; i++) {
 			if(array[i] == null || array[i].guid != guid)
@@ -93,7 +93,7 @@ public class LevelAsset : GUIDAsset
 			return array[i];		
 		}
 		
-		return (T)null;
+		return null;
 	}
 	
 	/// <summary>

@@ -1270,7 +1270,7 @@ public class SaveManager{
 			
 			//progress is a 0 to 1 value
 	
-			float progress = (float)completed / (float)total;
+			float progress = (float)completed / total;
 
 
 

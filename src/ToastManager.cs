@@ -210,7 +210,7 @@ public class ToastManager : UIBehaviour
 		
 		GameObject popupPrefab = Resources.Load<GameObject>(resourceName);
 		
-		GameObject obj = (GameObject)GameObject.Instantiate(popupPrefab);
+		GameObject obj = GameObject.Instantiate(popupPrefab);
 		
 		Instance = obj.GetComponent<ToastManager>();
 		
