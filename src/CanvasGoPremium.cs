@@ -57,8 +57,7 @@ public class CanvasGoPremium : MonoBehaviour
         }
         
         // The callback is unhooked after every purchase so a later purchase cannot call it again.
-        IAP iap = IAP.Instance;
-        iap.onPurchaseComplete = null;
+        IAP.Instance.onPurchaseComplete = null;
     }
 
     /// <summary>

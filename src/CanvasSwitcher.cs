@@ -406,7 +406,7 @@ public class CanvasSwitcher : MonoBehaviour
 
 	public void showTransition()
 	{
-		var transitionObject = Instantiate(transition.gameObject, Vector3.zero, Quaternion.identity);
+		Instantiate(transition.gameObject, Vector3.zero, Quaternion.identity);
 	}
 
 	public void DelayedStartMusic(bool value)

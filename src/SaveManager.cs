@@ -304,9 +304,7 @@ public class SaveManager{
 		// Each Init that finds no AutoSave makes a new GameObject; once that object is destroyed,
 		// for example by a scene change, the next Init makes another.
 		GameObject autoSaveObj = new GameObject("AutoSave", typeof(AutoSave));
-		AutoSave instance = autoSaveObj.GetComponent<AutoSave> ();
-		
-		return instance;
+		return autoSaveObj.GetComponent<AutoSave> ();
 	}
 
 
@@ -1247,7 +1245,6 @@ public class SaveManager{
 		{
 			int completed = 0;
 			int total = 0;
-			var saveSlot = _slots[userId];
 			LevelAsset[] levels = GameAsset.Instance.levels;
 			for(int i = 0; i < levels.Length; i++)
 			{
@@ -1270,11 +1267,7 @@ public class SaveManager{
 			
 			//progress is a 0 to 1 value
 	
-			float progress = (float)completed / total;
-
-
-
-			return progress;
+			return (float)completed / total;
 		}
 		
 		return 0;

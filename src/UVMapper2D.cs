@@ -49,7 +49,6 @@ public class UVMapper2D : MonoBehaviour {
 	protected Mesh UpdateUV(Mesh mesh) {
 		
 		int numOfVerts = mesh.vertexCount;
-		Bounds bounds = mesh.bounds;
 
 		// Works on a copy so the shared vrTransform is not changed when converting to world space.
 		tempTransform.SetTransform(vrTransform);

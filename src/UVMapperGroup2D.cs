@@ -22,9 +22,6 @@ public class UVMapperGroup2D : MonoBehaviour {
 			
 			if(uvMappers[i] == null) continue;
 			
-			// This matrix is not used afterwards.
-			Matrix4x4 uvMapperMatrix = uvMappers[i].transform.worldToLocalMatrix;
-			
 			uvMappers[i].vrTransform.SetTransform(vrTransform);		
 		}
 	}
