@@ -288,7 +288,7 @@ public class CanvasSwitcher : MonoBehaviour
 		// maximum, 32767, so it draws above everything.
 		activeCanvases.Insert(0, screen);
 		refreshActiveCanvases();
-		screen.canvas.sortingOrder = 32767;
+		screen.canvas.sortingOrder = short.MaxValue;
 		return screen;
 	}
 

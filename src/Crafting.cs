@@ -121,7 +121,7 @@ public class Crafting : UIBehaviour {
 
         Debug.Log("Crafting Split: Product: " + craftableProduct.gameObject.name);
 
-        Transform parent = craftableProduct.transform.parent;;
+        Transform parent = craftableProduct.transform.parent;
         Vector3 position = craftableProduct.transform.position;
         craftableProduct.gameObject.SetActive(false);
 

@@ -28,7 +28,7 @@ public class Screenshot {
     private static IEnumerator CaptureDelayed(System.Action<Texture2D> onComplete) {
 
         // The GAME canvas is hidden for the captured frame so UI does not appear in the image.
-        ScreenControl gameCanvas = CanvasSwitcher.getActiveScreen("GAME");
+        ScreenControl gameCanvas = CanvasSwitcher.getActiveScreen(CanvasSwitcher.GAME);
 
         gameCanvas.canvas.enabled = false;
 		// ReadPixels needs the finished frame buffer, so reading waits for end of frame.
