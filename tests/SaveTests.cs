@@ -129,7 +129,7 @@ public class SaveTests
         Assert.True(SaveManager.SaveHighscore(a, 12));
         Assert.True(SaveManager.GetHighscore("a", out int score) && score == 12);
         Assert.True(SaveManager.GetHighscore("b", out score) && score == 1);
-        Assert.False(SaveManager.GetHighscore("c", out score));
+        Assert.False(SaveManager.GetHighscore("c", out _));
     }
 
     [Fact]
